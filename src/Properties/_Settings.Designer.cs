@@ -22,5 +22,14 @@ namespace CRMSystem.Properties {
                 return ((string)(this["dcrmdfConnectionString"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8090")]
+        public string smsUrl {
+            get {
+                return ((string)(this["smsUrl"]));
+            }
+        }
     }
 }
