@@ -7,7 +7,7 @@ using System.Linq;
 namespace CRMSystem.huiyuan
 {
     /// <summary>
-    /// Assigns a member a tier whose points threshold they have reached.
+    /// Assigns a member the highest tier whose points threshold they have reached.
     /// </summary>
     class UpdataDJ
     {
@@ -19,20 +19,20 @@ namespace CRMSystem.huiyuan
             // For an unknown member or a read error, the tier stays unchanged.
             if (myDJ != null)
             {
-                // Assigns the first listed tier other than the current one whose jifen is at or
-                // below the member's points, then stops. The order returned by getDengJiList
-                // decides which tier wins.
+                // Takes the first listed tier whose jifen is at or below the member's points, then
+                // stops; getDengJiList lists the highest first. When that tier is the current one,
+                // nothing changes.
                 for (int i = 0; i < dengji_list.Count; i++)
                 {
-                    if (!(myDJ[0].Equals(dengji_list.ElementAt(i).id)))
+                    // Points text that is not a number throws here, and this method does not
+                    // catch it.
+                    if (Convert.ToDouble(myDJ[1]) >= dengji_list.ElementAt(i).jifen)
                     {
-                        // Points text that is not a number throws here, and this method does not
-                        // catch it.
-                        if (Convert.ToDouble(myDJ[1]) >= dengji_list.ElementAt(i).jifen)
+                        if (!(myDJ[0].Equals(dengji_list.ElementAt(i).id)))
                         {
                             SetDengJi(dengji_list.ElementAt(i).id, id);
-                            break;
                         }
+                        break;
                     }
                 }
             }
