@@ -31,5 +31,14 @@ namespace CRMSystem.Properties {
                 return ((string)(this["smsUrl"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("smtp.sina.com")]
+        public string smtpServer {
+            get {
+                return ((string)(this["smtpServer"]));
+            }
+        }
     }
 }

@@ -123,7 +123,7 @@ namespace CRMSystem.main
                     string from = sms[1].Trim().Substring(0, sms[1].IndexOf('@'));
                     string password = sms[2];
                     // Only a reply of "1" from Send counts as success.
-                    MyEmail mail = new MyEmail("smtp.sina.com", str, ssr, title1, info1, from, password, "25", false, false);
+                    MyEmail mail = new MyEmail(Properties.Settings.Default.smtpServer, str, ssr, title1, info1, from, password, "25", false, false);
                     //回馈消息                
                     if (mail.Send().Equals("1"))
                     {//成功
