@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Mono.Data.Sqlite;
 using Xunit;
@@ -6,16 +7,15 @@ using Xunit;
 
 namespace CRMSystem.Tests
 {
-    // A new stand-in database for each test, made from the shipped schema by the program itself.
+    // A new stand-in database for each test at the program's default place, the tests' folder,
+    // made from the shipped schema by the program itself.
     static class Db
     {
-        static string file;
+        static readonly string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dcrmdf.accdb");
 
         public static void Fresh(string sql)
         {
-            file = Path.GetTempFileName();
             File.Delete(file);
-            AddHuiYuan.connstr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + file;
             new huiyuan.GetDengJi().getDengJiList();
             Query(sql);
         }
