@@ -11,12 +11,12 @@ namespace System.Data.OleDb
 {
     public class OleDbConnection
     {
+        static readonly string folder = AppDomain.CurrentDomain.BaseDirectory;
         internal SqliteConnection Sqlite;
         private string file;
 
         public OleDbConnection(string connectionString)
         {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
             file = Regex.Match(connectionString, "Data Source=([^;]*)").Groups[1].Value
                 .Replace("|DataDirectory|", folder + "/").Replace('\\', '/');
             Sqlite = new SqliteConnection("Data Source=" + file);
@@ -28,7 +28,7 @@ namespace System.Data.OleDb
             Sqlite.Open();
             if (missing)
             {
-                string schema = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dcrmdf.sql"));
+                string schema = File.ReadAllText(Path.Combine(folder, "dcrmdf.sql"));
                 using (SqliteCommand create = new SqliteCommand(schema, Sqlite))
                     create.ExecuteNonQuery();
             }

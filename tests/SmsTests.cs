@@ -14,7 +14,7 @@ namespace CRMSystem.Tests
         public Gateway()
         {
             Assert.StartsWith("SMS gateway on", Process.StandardOutput.ReadLine());
-            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CRMSystem.exe.config");
+            string config = Path.Combine(SmsTests.folder, "CRMSystem.exe.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("localhost:8090", "localhost:8097"));
         }
 
@@ -27,7 +27,7 @@ namespace CRMSystem.Tests
     // The SMS jobs run as the program itself, since SMS keeps its log beside the program.
     public class SmsTests : IClassFixture<Gateway>
     {
-        static readonly string folder = AppDomain.CurrentDomain.BaseDirectory;
+        internal static readonly string folder = AppDomain.CurrentDomain.BaseDirectory;
         readonly string log = Path.Combine(folder, "data/list/sms_text.list");
         readonly Gateway gateway;
         readonly SMS sms = new SMS();
