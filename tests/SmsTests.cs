@@ -100,6 +100,12 @@ namespace CRMSystem.Tests
             string[] line = File.ReadAllLines(log);
             Assert.Single(line);
             Assert.Equal("new", sms.Decrypto(line[0]).Split('&')[1]);
+
+            // A line that cannot be read stops the purge; the entries after it stay.
+            string[] unreadable = { line[0], "not a record", sms.Encrypto(DateTime.Now.AddDays(-3) + "&later&13512345678&") };
+            File.WriteAllLines(log, unreadable);
+            Run("smsdel 30");
+            Assert.Equal(unreadable, File.ReadAllLines(log));
         }
     }
 }

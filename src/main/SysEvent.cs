@@ -120,7 +120,7 @@ namespace CRMSystem.main
 
                     // The SMTP login is the sender address up to '@'. An address without '@'
                     // throws, and the catch below swallows the error.
-                    string from = sms[1].Trim().Substring(0, sms[1].IndexOf('@'));
+                    string from = sms[1].Trim().Substring(0, sms[1].Trim().IndexOf('@'));
                     string password = sms[2];
                     // Only a reply of "1" from Send counts as success.
                     MyEmail mail = new MyEmail(Properties.Settings.Default.smtpServer, str, ssr, title1, info1, from, password, "25", false, false);

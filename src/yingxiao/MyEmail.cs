@@ -151,6 +151,7 @@ namespace CRMSystem.yingxiao
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
         }
 

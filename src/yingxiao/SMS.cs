@@ -103,7 +103,7 @@ namespace CRMSystem.yingxiao
         {
             byte[] tempp = Encoding.UTF8.GetBytes(mHex);
             StringBuilder sbb = new StringBuilder();
-            for (int i = 0; i < mHex.Length; i++)
+            for (int i = 0; i < tempp.Length; i++)
             {
                 sbb.Append("@" + tempp[i]);
             }
@@ -431,7 +431,7 @@ namespace CRMSystem.yingxiao
                     {
                     }
                 }
-                myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + files + ".list", FileMode.OpenOrCreate);
+                myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + files + ".list", FileMode.Create);
                 t1MyWriter = new StreamWriter((Stream)myFileStreamMyFile);
                 t1MyWriter.BaseStream.Seek(0, SeekOrigin.Begin);
                 t1MyWriter.WriteLine(data);
@@ -543,7 +543,7 @@ namespace CRMSystem.yingxiao
                         myFileStreamMyFile.Close();
                         myFileStreamMyFile.Dispose();
                     }
-
+                    return "";
                 }
                 WriterSMS(aa, TEXTDATA);
                 return "";
