@@ -73,24 +73,24 @@ namespace CRMSystem.yingxiao
         ///<summary>
         /// 字符转为16进制
         ///</summary>
-        private string HexToStr(string mHex)
+        private string StrToHex(string mStr)
         {
             string str = "";
-            if (mHex == null) return "";
-            mHex = mHex.Replace(" ", "");
-            if (mHex.Length <= 0) return "";
-            for (int i = 0; i < mHex.Length; i++)
+            if (mStr == null) return "";
+            mStr = mStr.Replace(" ", "");
+            if (mStr.Length <= 0) return "";
+            for (int i = 0; i < mStr.Length; i++)
             {
-                char numc = Convert.ToChar(mHex[i]);
-                byte[] function = new byte[2] { (byte)'0', (byte)'0' };
-                function[0] = ((byte)(numc >> 8));
-                function[1] = ((byte)(numc));
+                char numc = Convert.ToChar(mStr[i]);
+                byte[] charBytes = new byte[2] { (byte)'0', (byte)'0' };
+                charBytes[0] = ((byte)(numc >> 8));
+                charBytes[1] = ((byte)(numc));
                 char[] a = { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F' };
                 for (int j = 0; j < 2; j++)
                 {
                     str += "@";
-                    char b = a[(function[j] >> 4) & 0x0f];
-                    char c = a[function[j] & 0x0f];
+                    char b = a[(charBytes[j] >> 4) & 0x0f];
+                    char c = a[charBytes[j] & 0x0f];
                     str = str + b;
                     str = str + c;
                 }
@@ -99,9 +99,9 @@ namespace CRMSystem.yingxiao
         }
 
 
-        public string HexToStr_local(String mHex)
+        public string StrToDec_local(String mStr)
         {
-            byte[] tempp = Encoding.UTF8.GetBytes(mHex);
+            byte[] tempp = Encoding.UTF8.GetBytes(mStr);
             StringBuilder sbb = new StringBuilder();
             for (int i = 0; i < tempp.Length; i++)
             {
@@ -223,25 +223,25 @@ namespace CRMSystem.yingxiao
             return System.Text.Encoding.GetEncoding("UTF-8").GetBytes(sTemp);
         }
 
-        public StringBuilder HexToStrNum(StringBuilder mHex)
+        public StringBuilder StrToHexNum(StringBuilder mStr)
         {
             sResult = null;
             sResult = new StringBuilder();
-            if (mHex == null) return null;
-            mHex = mHex.Replace(" ", "");
-            if (mHex.Length <= 0) return null;
-            for (int i = 0; i < mHex.Length; i++)
+            if (mStr == null) return null;
+            mStr = mStr.Replace(" ", "");
+            if (mStr.Length <= 0) return null;
+            for (int i = 0; i < mStr.Length; i++)
             {
-                char numc = Convert.ToChar(mHex[i]);
-                byte[] function = new byte[2] { (byte)'0', (byte)'0' };
-                function[0] = ((byte)(numc >> 8));
-                function[1] = ((byte)(numc));
+                char numc = Convert.ToChar(mStr[i]);
+                byte[] charBytes = new byte[2] { (byte)'0', (byte)'0' };
+                charBytes[0] = ((byte)(numc >> 8));
+                charBytes[1] = ((byte)(numc));
                 char[] a = { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F' };
                 for (int j = 0; j < 2; j++)
                 {
                     sResult.Append("@");
-                    char b = a[(function[j] >> 4) & 0x0f];
-                    char c = a[function[j] & 0x0f];
+                    char b = a[(charBytes[j] >> 4) & 0x0f];
+                    char c = a[charBytes[j] & 0x0f];
                     sResult.Append(b);
                     sResult.Append(c);
                 }
@@ -557,10 +557,10 @@ namespace CRMSystem.yingxiao
             }
             try
             { 
-                            String text1 = HexToStr(text);
-                            String zhanghao1 = HexToStr(zhanghao);
-                            String mima1 = HexToStr(mima);
-                            StringBuilder telc = HexToStrNum(tel);
+                            String text1 = StrToHex(text);
+                            String zhanghao1 = StrToHex(zhanghao);
+                            String mima1 = StrToHex(mima);
+                            StringBuilder telc = StrToHexNum(tel);
                             StringBuilder aa = new StringBuilder();
                             aa.Append(SMSForm.url + "/SendSMSMessage.jsp?text=" + text1 + "&zhanghao=" + zhanghao1 + "&pw=" + mima1);
                 String bb = WriteStream(aa.ToString(), telc.ToString());
