@@ -159,7 +159,7 @@ namespace CRMSystem.main
         public bool SetEventSMS(string user, string title, string[] temp)
         {
             // Sends only when the member exists, NumberOk accepts the phone and a template with
-            // this title exists. Returns true only when SendSMS1 replies "1".
+            // this title exists. Returns true only when SendSMS replies "1".
             string[] userPeoprer = GetUser(user);
             if (userPeoprer != null)
             {
@@ -193,7 +193,7 @@ namespace CRMSystem.main
                     // The suffix is appended after replacement, so any placeholders inside it are
                     // sent unchanged.
                     str3 += sms1[0];
-                    String No = m_sms.SendSMS1(str3, new StringBuilder(userPeoprer[1]), sms[0], sms[1]);
+                    String No = m_sms.SendSMS(str3, new StringBuilder(userPeoprer[1]), sms[0], sms[1]);
                     //回馈消息                
                     if (No.Equals("1"))
                     {//成功

@@ -549,7 +549,7 @@ namespace CRMSystem.yingxiao
                 return "";
         }
 
-        public String SendSMS1(String text, StringBuilder tel, String zhanghao, String mima)
+        public String SendSMS(String text, StringBuilder tel, String zhanghao, String mima)
         {
             if (tel.Length <= 0)
             {
