@@ -366,7 +366,7 @@ namespace CRMSystem.yingxiao
             }
         }
 
-        protected internal List<String> DaoRuSMS(String files, int PageNo, Int32 no)
+        protected internal List<String> DaoRuSMS(String files, int pageSize, Int32 page)
         {
             FileStream myFileStreamMyFile = null;
             List<String> aa = new List<String>();
@@ -382,7 +382,7 @@ namespace CRMSystem.yingxiao
                 while (records != null) //循环读取记录
                 {
                     records = t1MyReader.ReadLine();
-                    if (records != null && CURR >=PageNo*no &&cc<PageNo)
+                    if (records != null && CURR >=pageSize*page &&cc<pageSize)
                     {
                         aa.Add(records);
                         cc++;
@@ -414,18 +414,18 @@ namespace CRMSystem.yingxiao
         }
         protected internal void WriterSMS(String data,String files,Boolean isfile)
         {
-            String guid = null;
+            String oldText = null;
             FileStream myFileStreamMyFile = null;
             StreamWriter t1MyWriter = null;
             try
             {
-                guid = "";
+                oldText = "";
                 if (isfile)
                 {
                     try
                     {
                         String aa = File.ReadAllText(Application.StartupPath + "/data/list/sms_" + files + ".list").Trim();
-                        guid = aa == null ? "" : aa;
+                        oldText = aa == null ? "" : aa;
                     }
                     catch (Exception ex)
                     {
@@ -435,8 +435,8 @@ namespace CRMSystem.yingxiao
                 t1MyWriter = new StreamWriter((Stream)myFileStreamMyFile);
                 t1MyWriter.BaseStream.Seek(0, SeekOrigin.Begin);
                 t1MyWriter.WriteLine(data);
-                if (!guid.Equals("") && !guid.Equals(null)) 
-                t1MyWriter.WriteLine(guid);
+                if (!oldText.Equals("") && !oldText.Equals(null)) 
+                t1MyWriter.WriteLine(oldText);
                 t1MyWriter.Close();
                 t1MyWriter.Dispose();
                 myFileStreamMyFile.Close();
@@ -497,9 +497,9 @@ namespace CRMSystem.yingxiao
                 }
             }
         }
-        protected internal String DelSMSJiLu(int date)
+        protected internal String DelSMSJiLu(int days)
         {
-            DateTime Datetime = DateTime.Now.AddDays(-date);
+            DateTime Datetime = DateTime.Now.AddDays(-days);
                 FileStream myFileStreamMyFile = null;
                 List<String> aa = new List<String>();
                 StreamReader t1MyReader = null;
