@@ -42,8 +42,7 @@ namespace CRMSystem.main
                 oleDap.Fill(dtSet, "userdata");
                 dt = dtSet.Tables["userdata"];
                 Con.Close();
-                int i = dt.Rows.Count;
-                if (i == 0)
+                if (dt.Rows.Count == 0)
                 {
                     return null;
                 }
@@ -239,8 +238,7 @@ namespace CRMSystem.main
                 oleDap.Fill(dtSet, "add_event");
                 dt = dtSet.Tables["add_event"];
                 Con.Close();
-                int i = dt.Rows.Count;
-                if (i == 0)
+                if (dt.Rows.Count == 0)
                 {
                     return;
                 }
@@ -302,8 +300,7 @@ namespace CRMSystem.main
                 oleDap.Fill(dtSet, "sms_muban_new");
                 dt = dtSet.Tables["sms_muban_new"];
                 Con.Close();
-                int i = dt.Rows.Count;
-                if (i == 0)
+                if (dt.Rows.Count == 0)
                 {
                     return null;
                 }

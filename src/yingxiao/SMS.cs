@@ -60,8 +60,7 @@ namespace CRMSystem.yingxiao
                 da.Fill(ds, ("c_showCPlist"));
                 dtInfo = ds.Tables["c_showCPlist"];
                 myconn.Close();
-                String[] aa = dtInfo.Rows[0][index].ToString().Split('|');
-                return aa;
+                return dtInfo.Rows[0][index].ToString().Split('|');
             }
             catch (Exception ex)
             {
@@ -81,7 +80,7 @@ namespace CRMSystem.yingxiao
             if (mStr.Length <= 0) return "";
             for (int i = 0; i < mStr.Length; i++)
             {
-                char numc = Convert.ToChar(mStr[i]);
+                char numc = mStr[i];
                 byte[] charBytes = new byte[2] { (byte)'0', (byte)'0' };
                 charBytes[0] = ((byte)(numc >> 8));
                 charBytes[1] = ((byte)(numc));
@@ -225,14 +224,13 @@ namespace CRMSystem.yingxiao
 
         public StringBuilder StrToHexNum(StringBuilder mStr)
         {
-            sResult = null;
             sResult = new StringBuilder();
             if (mStr == null) return null;
             mStr = mStr.Replace(" ", "");
             if (mStr.Length <= 0) return null;
             for (int i = 0; i < mStr.Length; i++)
             {
-                char numc = Convert.ToChar(mStr[i]);
+                char numc = mStr[i];
                 byte[] charBytes = new byte[2] { (byte)'0', (byte)'0' };
                 charBytes[0] = ((byte)(numc >> 8));
                 charBytes[1] = ((byte)(numc));
@@ -376,7 +374,7 @@ namespace CRMSystem.yingxiao
             try
             {
                 myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + files + ".list", FileMode.Open);
-                t1MyReader = new StreamReader((Stream)myFileStreamMyFile);
+                t1MyReader = new StreamReader(myFileStreamMyFile);
                 t1MyReader.BaseStream.Seek(0, SeekOrigin.Begin);
                 int cc = 0;
                 while (records != null) //循环读取记录
@@ -432,7 +430,7 @@ namespace CRMSystem.yingxiao
                     }
                 }
                 myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + files + ".list", FileMode.Create);
-                t1MyWriter = new StreamWriter((Stream)myFileStreamMyFile);
+                t1MyWriter = new StreamWriter(myFileStreamMyFile);
                 t1MyWriter.BaseStream.Seek(0, SeekOrigin.Begin);
                 t1MyWriter.WriteLine(data);
                 if (!oldText.Equals("") && !oldText.Equals(null)) 
@@ -471,7 +469,7 @@ namespace CRMSystem.yingxiao
             try
             {
                 myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + files + ".list", FileMode.OpenOrCreate);
-                t1MyWriter = new StreamWriter((Stream)myFileStreamMyFile);
+                t1MyWriter = new StreamWriter(myFileStreamMyFile);
                 t1MyWriter.BaseStream.Seek(0, SeekOrigin.Begin);
                 for (Int32 i = 0; i < data.Count; i++)
                 {
@@ -507,7 +505,7 @@ namespace CRMSystem.yingxiao
                 try
                 {
                     myFileStreamMyFile = new FileStream(Application.StartupPath + "/data/list/sms_" + TEXTDATA + ".list", FileMode.Open);
-                    t1MyReader = new StreamReader((Stream)myFileStreamMyFile);
+                    t1MyReader = new StreamReader(myFileStreamMyFile);
                     t1MyReader.BaseStream.Seek(0, SeekOrigin.Begin);
 
                     while (records != null) //循环读取记录
@@ -523,7 +521,6 @@ namespace CRMSystem.yingxiao
                                 aa.Add(records);
 
                             }
-                            ss1 = null;
                         }
                     }
                     t1MyReader.Close();
@@ -561,9 +558,7 @@ namespace CRMSystem.yingxiao
                             String zhanghao1 = StrToHex(zhanghao);
                             String mima1 = StrToHex(mima);
                             StringBuilder telc = StrToHexNum(tel);
-                            StringBuilder aa = new StringBuilder();
-                            aa.Append(SMSForm.url + "/SendSMSMessage.jsp?text=" + text1 + "&zhanghao=" + zhanghao1 + "&pw=" + mima1);
-                String bb = WriteStream(aa.ToString(), telc.ToString());
+                String bb = WriteStream(SMSForm.url + "/SendSMSMessage.jsp?text=" + text1 + "&zhanghao=" + zhanghao1 + "&pw=" + mima1, telc.ToString());
                 if (bb == null) { 
                     return "网络异常，数据无法获取！";
                 }
